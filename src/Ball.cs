@@ -78,7 +78,7 @@ public class Ball : MonoBehaviour {
 			}
 			pegBeforeLastHit = lastPegHit;
 			lastPegHit = hit.collider;
-			if (hit.gameObject.GetComponent<PegBehaviour>().team == Game.Team.Human) {
+			if (hit.gameObject.GetComponent<PegBehaviour>().team == Game.Team.PlayerTeam) {
 				comboCount++;
 				myPosList.Add(transform.position);
 				pegList.Add(hit.transform);

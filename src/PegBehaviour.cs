@@ -199,7 +199,7 @@ public class PegBehaviour : MonoBehaviour {
 				// 3 gives 0.25.
 				float angleAdjust = Mathf.Clamp01(2 / (transform.position.y + 1f)) - 0.25f;
 				
-				if(team == Game.Team.blue){
+				if(team == Game.Team.PlayerTeam){
 					contact.x -= transform.position.x * angleAdjust;
 				}else{
 					float rand1 = transform.position.x * 0.5f;
