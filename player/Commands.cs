@@ -57,6 +57,7 @@ public static class Commands
 	// presses over the object, moves the pointer dx, dy world units over several frames, and releases
 	static void Press(string path, float dx, float dy)
 	{
+		Settle();
 		foreach (GameObject go in Find(path).Where(g => g.activeInHierarchy))
 		{
 			Collider target = go.GetComponent<Collider>() ?? go.GetComponentInChildren<Collider>();
@@ -86,6 +87,18 @@ public static class Commands
 			}
 		}
 		Host.Output("cannot click " + path);
+	}
+
+	/// <summary>Waits, as a person would, while the cameras are still gliding to a new spot (a second at most).</summary>
+	static void Settle()
+	{
+		for (int i = 0; i < 50; i++)
+		{
+			Camera[] cams = (Camera[])UnityEngine.Object.FindObjectsOfType(typeof(Camera));
+			Vector3[] before = cams.Select(c => c.transform.position + new Vector3(c.rect.x, c.rect.y, 0)).ToArray();
+			Host.Frame();
+			if (cams.Select((c, n) => (c.transform.position + new Vector3(c.rect.x, c.rect.y, 0) - before[n]).magnitude).DefaultIfEmpty().Max() < 0.003f) return;
+		}
 	}
 
 	static string Escape(string s) { return s.Replace("\n", "\\n"); }

@@ -66,11 +66,11 @@ public static partial class Scenes
 		pegParticle.AddComponent<ReplayPegParticle>();
 		game.replayPegParticle = pegParticle.Prefab();
 
-		// the pegs: a close column of player-team pegs under the kick spot, then the others
+		// the pegs: a chute of player-team pegs under the kick spot, then the others
 		Transform field = Obj("Field", null, 0, 0).transform;
 		Material teamFill = Mat("teamFill"), teamRing = Mat("teamRing"), enemyFill = Mat("enemyFill"), enemyRing = Mat("enemyRing");
-		float[,] team = { { 0, 2.4f }, { 0.3f, 1.5f }, { -0.3f, 0.6f }, { 0.3f, -0.3f } };
-		for (int i = 0; i < 4; i++) Peg(field, "TeamPeg" + (i + 1), team[i, 0], team[i, 1], Game.Team.PlayerTeam, teamFill, teamRing, "Idle", "Kick");
+		for (int i = 0; i < 4; i++) Peg(field, "TeamPeg" + (i + 1), i % 2 == 0 ? -0.3f : 0.3f, 2.5f - i * 0.9f, Game.Team.PlayerTeam, teamFill, teamRing, "Idle", "Kick");
+		foreach (float x in new[] { -0.6f, 0.6f }) Obj("ChuteWall", field, x, 1.25f).Scaled(0.3f, 3.5f).Box().Shown(Mat("wall"));
 		Peg(field, "EnemyPeg1", -2.2f, 1.5f, Game.Team.EnemyTeam, enemyFill, enemyRing, "Idle", "Kick");
 		Peg(field, "EnemyPeg2", 2.2f, 1.5f, Game.Team.EnemyTeam, enemyFill, enemyRing, "Idle", "Kick");
 		Peg(field, "GoaliePeg", 0, -3.3f, Game.Team.Goalie, Mat("goalieFill"), Mat("goalieRing"), "Idle", "Kick", "StepLeft", "StepRight").isGoalie = true;

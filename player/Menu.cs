@@ -26,9 +26,9 @@ public static partial class Scenes
 		menu.fader = Obj("fader", cam.transform, 0, 0, 1).Scaled(20, 20).Shown<MeshRenderer>(new Material("fader") { color = new Color(0, 0, 0, 0) });
 
 		// title
-		Obj("Play", null, 0, 1).Scaled(3, 0.8f, 0.2f).Box().Shown(buttonOff);
-		Obj("Options", null, 0, 0).Scaled(3, 0.8f, 0.2f).Box().Shown(buttonOff);
-		Obj("Credits", null, 0, -1).Scaled(3, 0.8f, 0.2f).Box().Shown(buttonOff);
+		Obj("Play", null, 0, 1, -1).Scaled(3, 0.8f, 0.2f).Box().Shown(buttonOff);
+		Obj("Options", null, 0, 0, -1).Scaled(3, 0.8f, 0.2f).Box().Shown(buttonOff);
+		Obj("Credits", null, 0, -1, -1).Scaled(3, 0.8f, 0.2f).Box().Shown(buttonOff);
 		foreach (float x in new[] { -3.8f, 3.8f })
 		{
 			Obj("Pad", null, x, -4.3f).Scaled(0.8f, 0.6f).Box().Shown(Mat("grass"));
@@ -41,7 +41,7 @@ public static partial class Scenes
 		menu.polyBall = Obj("polyBall", null, 3, 3.5f, 2).Shown(Mat("polyBall")).transform;
 		Obj("Crossbar", null, 0, -2.5f).Scaled(3, 0.3f).Box().Shown(Mat("crossbar")).AddComponent<MeunPhysics>().gameObject.Sound("bump");
 		Obj("KillFloor", null, 0, -5.6f).Scaled(60, 0.6f, 2).Box(true).AddComponent<KillFloor>();
-		GameObject prop = Obj("Prop", null, -3, 2.5f).Scaled(0.8f, 0.8f, 0.2f).Box().Shown(Mat("prop"));
+		GameObject prop = Obj("Prop", null, -3.6f, 2.5f, -1).Scaled(0.8f, 0.8f, 0.2f).Box().Shown(Mat("prop"));
 		prop.Anim(0.5f, "Wave", "Spin", "Jump");
 		prop.AddComponent<Interactive>();
 		menu.menuCharacters = new[] { -2.2f, 2.2f }.Select(x =>

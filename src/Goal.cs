@@ -23,12 +23,11 @@ public class Goal : MonoBehaviour
                 {
                     game.ResetSuperStrikers();
 					sound.audio.PlayOneShot(sound.sounds[7]); // Goal
-					// The fire text promises an extra ball, but this golden path calls ChangeScore
-					// only, never ChangeBalls.
 					if (other.GetComponent<Ball>().isFire)
                     {
                         Score("Super Strikers reset!\nExtra Ball!\n" + goalValue + "x2", other.transform.position);
                         game.ChangeScore(goalValue * 2);
+                        game.ChangeBalls(1);
                     }
                     else
                     {

@@ -424,10 +424,8 @@ public class MenuManager : MonoBehaviour {
 							{
 								go.renderer.material = values.allTeamMaterials[index];
 							}
-							// Lights the new button before the old one goes dark, so picking the
-							// colour already chosen leaves its button dark.
-							colorButtons[index].material = buttonColorOn;
 							colorButtons[values.playerTeamColorIndex].material = buttonColorOff;
+							colorButtons[index].material = buttonColorOn;
 							
 							values.playerTeamColorIndex = index;
 							values.playerTeamColor = values.allTeamColors[index];

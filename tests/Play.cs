@@ -36,9 +36,15 @@ public abstract class Play : IDisposable
 	/// <summary>What `show PATH` prints.</summary>
 	protected string Show(string path)
 	{
-		Out.Clear();
 		Commands.Run("show " + path);
 		return Out.Last();
+	}
+
+	/// <summary>Runs frames until the condition holds, for at most the seconds given.</summary>
+	protected static void Until(Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds / 0.02f && !condition(); i++) Host.Frame();
+		Assert.True(condition());
 	}
 
 	protected static GameObject Find(string name) { return Host.Objects.First(g => g.name == name); }
