@@ -57,8 +57,9 @@ public static class Commands
 	// presses over the object, moves the pointer dx, dy world units over several frames, and releases
 	static void Press(string path, float dx, float dy)
 	{
-		Settle();
-		foreach (GameObject go in Find(path).Where(g => g.activeInHierarchy))
+		List<GameObject> found = Find(path).Where(g => g.activeInHierarchy).ToList();
+		Settle(found);
+		foreach (GameObject go in found.Where(g => g && g.activeInHierarchy))
 		{
 			Collider target = go.GetComponent<Collider>() ?? go.GetComponentInChildren<Collider>();
 			if (!target) continue;
@@ -89,15 +90,16 @@ public static class Commands
 		Host.Output("cannot click " + path);
 	}
 
-	/// <summary>Waits, as a person would, while the cameras are still gliding to a new spot (a second at most).</summary>
-	static void Settle()
+	/// <summary>Waits, as a person would, while the cameras or the targets are still gliding to a new spot (a second at most).</summary>
+	static void Settle(List<GameObject> targets)
 	{
 		for (int i = 0; i < 50; i++)
 		{
 			Camera[] cams = (Camera[])UnityEngine.Object.FindObjectsOfType(typeof(Camera));
-			Vector3[] before = cams.Select(c => c.transform.position + new Vector3(c.rect.x, c.rect.y, 0)).ToArray();
+			Func<Vector3[]> spots = () => cams.Select(c => c.transform.position + new Vector3(c.rect.x, c.rect.y, 0)).Concat(targets.Select(t => t.transform.position)).ToArray();
+			Vector3[] before = spots();
 			Host.Frame();
-			if (cams.Select((c, n) => (c.transform.position + new Vector3(c.rect.x, c.rect.y, 0) - before[n]).magnitude).DefaultIfEmpty().Max() < 0.003f) return;
+			if (spots().Select((p, n) => (p - before[n]).magnitude).DefaultIfEmpty().Max() < 0.003f) return;
 		}
 	}
 

@@ -84,6 +84,7 @@ public class LevelTests : Play
 		Do("wait 0.02");
 		Assert.Equal("Balls: 3", Text("HUD/Balls"));
 		Assert.InRange(game.ballHome.GetChild(0).rigidbody.velocity.x, -4.4f, -4.1f);
+		Assert.True(Quaternion.Angle(game.player.rotation, Quaternion.identity) > 25);
 		Do("wait 0.3", "drag Player 1 -1");
 		Until(() => One<GuiManager>().balls.text == "Balls: 2", 1);
 		Do("wait 0.02");
