@@ -22,7 +22,9 @@ public static class Commands
 				Press(d[0], Num(d[1]), Num(d[2]));
 				break;
 			case "key":
-				Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+				KeyCode key;
+				if (!Enum.TryParse(arg, out key)) Host.Output("unknown key: " + arg);
+				Host.PressKey(key);
 				Host.Frame();
 				break;
 			case "scroll":

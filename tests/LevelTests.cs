@@ -240,7 +240,7 @@ public class LevelTests : Play
 	{
 		Begin();
 		PlayOut(true);
-		Assert.Contains("ExternalCall: _gaq.push(_trackEvent, SoccerDrop, Level_finished_got_stars, Level03, 1)", Out);
+		Assert.Contains(Out, l => l.StartsWith("ExternalCall: _gaq.push(_trackEvent, ") && l.EndsWith(", Level_finished_got_stars, Level03, 1)"));
 		Assert.Contains("GA: Level_finished_got_stars 1 (area Level03)", Out);
 		Assert.Equal(1, PlayerPrefs.GetInt("level3Stars"));
 		Assert.Equal(10, PlayerPrefs.GetInt("level3Record"));

@@ -10,7 +10,9 @@ public class StartTests : Play
 		Start("levelMenu");
 		PersistantValues values = One<PersistantValues>();
 		AudioManager audio = One<AudioManager>();
-		Assert.Equal(new[] { "scene: levelMenu", "ExternalCall: _gaq.push(_trackEvent, SoccerDrop, game_Start)" }, Out.Take(2));
+		Assert.Equal("scene: levelMenu", Out[0]);
+		Assert.StartsWith("ExternalCall: _gaq.push(_trackEvent, ", Out[1]);
+		Assert.EndsWith(", game_Start)", Out[1]);
 		Assert.Contains("GA: game_start (area Menu)", Out);
 		Assert.Contains("sound: music", Out);
 

@@ -108,7 +108,6 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		internal List<AnimationState> states = new List<AnimationState>();
-		public bool playAutomatically = true;
 		[NonSerialized] internal AnimationState playing;
 		[NonSerialized] internal Queue<string> queued = new Queue<string>();
 
@@ -185,10 +184,9 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float emissionRate = 10, startSpeed = 1, duration = 1;
-		public bool playOnAwake = true;
 		[NonSerialized] public bool isPlaying;
 		[NonSerialized] public float time;
-		[NonSerialized] public int particleCount;
+		[NonSerialized] internal int particleCount;
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void Emit(int count) { particleCount += count; }

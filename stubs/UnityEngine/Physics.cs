@@ -10,7 +10,7 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
-		public Vector3 size = Vector3.one;
+		internal Vector3 size = Vector3.one;
 
 		internal Vector3 extents
 		{
@@ -28,7 +28,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public float mass = 1;
-		public bool useGravity = true;
+		internal bool useGravity = true;
 		public Vector3 velocity;
 		[NonSerialized] internal Vector3 force;
 
@@ -70,7 +70,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		const float Skin = 0.01f, Bounce = 0.5f;
 		static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
 

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, LeftArrow, RightArrow, UpArrow, DownArrow }
+	public enum KeyCode { None, Escape }
 
 	/// <summary>Each event lasts one frame; the host sets them before the frame runs.</summary>
 	public static class Input
