@@ -44,8 +44,7 @@ public static partial class Scenes
 		game.replayBall.gameObject.Shown<MeshRenderer>(Mat("replayBall")).enabled = false;
 		game.theBall = BallPrefab("theBall", false);
 		game.theGoldenBall = BallPrefab("theGoldenBall", true);
-		GameObject text = TextPrefab("textMid");
-		game.textMid = text;
+		game.textMid = TextPrefab("textMid");
 		game.theSuperBoot = Obj("theSuperBoot", null, 0, 0).Scaled(0.3f, 0.3f, 0.3f).Shown(Mat("boot")).Prefab();
 		GameObject explosion = Obj("theExplosion", null, 0, 0);
 		explosion.AddComponent<ParticleSystem>();

@@ -52,8 +52,6 @@ namespace UnityEngine
 			}
 			set { sharedMaterials = (Material[])value.Clone(); own = new bool[value.Length]; }
 		}
-
-		internal override void AfterCopy(Func<object, object> map) { own = new bool[0]; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -159,7 +157,7 @@ namespace UnityEngine
 			if (queued.Count > 0) Play(queued.Dequeue());
 		}
 
-		internal override void AfterCopy(Func<object, object> map) { states = states.Select(s => s.Copy()).ToList(); queued = new Queue<string>(); }
+		internal override void AfterCopy() { states = states.Select(s => s.Copy()).ToList(); }
 	}
 
 	public class AudioClip : Object

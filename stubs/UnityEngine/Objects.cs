@@ -135,8 +135,8 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 
-		/// <summary>Called on the copy after Instantiate has copied the fields, with the map of copied objects.</summary>
-		internal virtual void AfterCopy(Func<object, object> map) { }
+		/// <summary>Called on the copy after Instantiate has copied the fields.</summary>
+		internal virtual void AfterCopy() { }
 	}
 
 	public class Behaviour : Component
