@@ -124,6 +124,7 @@ public static class Commands
 		}
 		string line = path + ": " + (go.activeInHierarchy ? "active" : "inactive") + " pos=" + go.transform.position;
 		if (go.renderer) line += " renderer=" + (go.renderer.enabled ? "on" : "off") + " material=" + (go.renderer.sharedMaterial ? go.renderer.sharedMaterial.name : "none");
+		if (go.animation && go.animation.isPlaying) line += " animation=" + go.animation.Cast<AnimationState>().First(s => go.animation.IsPlaying(s.name)).name;
 		if (go.GetComponent<TextMesh>()) line += " text=" + Escape(go.GetComponent<TextMesh>().text);
 		Host.Output(line);
 	}

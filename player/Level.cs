@@ -72,7 +72,14 @@ public static partial class Scenes
 		foreach (float x in new[] { -0.6f, 0.6f }) Obj("ChuteWall", field, x, 1.25f).Scaled(0.3f, 3.5f).Box().Shown(Mat("wall"));
 		Peg(field, "EnemyPeg1", -2.2f, 1.5f, Game.Team.EnemyTeam, enemyFill, enemyRing, "Idle", "Kick");
 		Peg(field, "EnemyPeg2", 2.2f, 1.5f, Game.Team.EnemyTeam, enemyFill, enemyRing, "Idle", "Kick");
-		Peg(field, "GoaliePeg", 0, -3.3f, Game.Team.Goalie, Mat("goalieFill"), Mat("goalieRing"), "Idle", "Kick", "StepLeft", "StepRight").isGoalie = true;
+		PegBehaviour goalie = Peg(field, "GoaliePeg", 0, -3.3f, Game.Team.Goalie, Mat("goalieFill"), Mat("goalieRing"), "Idle", "Kick", "StepLeft", "StepRight");
+		goalie.isGoalie = true;
+		// the goalie's looping walk: its events step the character left, then right
+		Animation walk = goalie.gameObject.Anim(2, "Walk");
+		walk["Walk"].wrapMode = WrapMode.Loop;
+		walk.clip.AddEvent(new AnimationEvent { time = 0, functionName = "ChangeDirection", intParameter = 0, floatParameter = 0.8f });
+		walk.clip.AddEvent(new AnimationEvent { time = 1, functionName = "ChangeDirection", intParameter = 1, floatParameter = 1.2f });
+		walk.Play();
 		PegBehaviour breaker = Peg(field, "BreakerPeg", -1.8f, -1.6f, Game.Team.EnemyTeam, enemyFill, enemyRing, "blocker_loop", "Kick", "blocker_jump");
 		breaker.isBreaker = true;
 		breaker.dizzy = Obj("Dizzy", breaker.transform, 0, 0.8f, -0.5f).Shown<MeshRenderer>(Mat("dizzy"));

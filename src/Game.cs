@@ -266,6 +266,10 @@ public class Game : MonoBehaviour {
         allBalls = new List<Transform>();
         //default slow motion
         TimeDest = 1;
+        //end a running replay
+        replaying = false;
+        cameraPosDest = new Vector3(0f, 0f, -7f);
+        replayBall.renderer.enabled = false;
         //determine and set new super striking pegs
         if (ready) ResetSuperStrikers();
         //if tutorial, revert UI change

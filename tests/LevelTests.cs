@@ -125,6 +125,31 @@ public class LevelTests : Play
 	}
 
 	[Fact]
+	public void RestartingDuringTheReplayEndsIt()
+	{
+		Begin();
+		Do("drag Player 0 -1");
+		Until(() => game.replayBall.renderer.enabled, 6);
+		Do("key Escape", "click ButtonRestart", "click ButtonRestart", "wait 3");
+		Assert.DoesNotContain(Out, l => l.StartsWith("Exception"));
+		Assert.True(Camera.main.transform.position.z < -6.9f);
+		Assert.False(game.replayBall.renderer.enabled);
+	}
+
+	[Fact]
+	public void TheGoalieStepsLeftThenRightAtTheWalksSpeeds()
+	{
+		Begin();
+		Animation character = Find("Goalie").animation;
+		Until(() => character.IsPlaying("StepLeft"), 2);
+		Do("wait 0.5");
+		Assert.Equal(0.8f * 1.1f, character["StepLeft"].speed, 1);
+		Until(() => character.IsPlaying("StepRight"), 2);
+		Do("wait 0.5");
+		Assert.Equal(1.2f * 1.1f, character["StepRight"].speed, 1);
+	}
+
+	[Fact]
 	public void HittingEveryOpponentGivesTen()
 	{
 		Begin();

@@ -87,22 +87,33 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
+		internal List<AnimationEvent> events = new List<AnimationEvent>();
+		public void AddEvent(AnimationEvent e) { events.Add(e); }
 	}
 
 	public class AnimationEvent
 	{
-		public float floatParameter;
+		public float floatParameter, time;
 		public int intParameter;
+		public string functionName;
 	}
+
+	public enum WrapMode { Default = 0, Loop = 2 }
 
 	public class AnimationState
 	{
 		public string name;
 		public float length, time, speed = 1, weight;
+		public WrapMode wrapMode;
+		public AnimationClip clip;
 		internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
 	}
 
-	/// <summary>Named states with a length; isPlaying stays true until the playing state's time passes its length.</summary>
+	/// <summary>
+	/// Named states with a length; isPlaying stays true until the playing state's time passes its
+	/// length, or for ever when it loops. The playing clip's events are sent to this object's
+	/// scripts as its time passes them.
+	/// </summary>
 	public class Animation : Behaviour, IEnumerable
 	{
 		internal List<AnimationState> states = new List<AnimationState>();
@@ -111,15 +122,19 @@ namespace UnityEngine
 
 		public AnimationClip clip
 		{
-			get { return states.Count == 0 ? null : new AnimationClip { name = states[0].name, length = states[0].length }; }
+			get { return states.Count == 0 ? null : states[0].clip; }
 		}
 
-		public void AddClip(string name, float length) { states.Add(new AnimationState { name = name, length = length }); }
+		public void AddClip(string name, float length)
+		{
+			states.Add(new AnimationState { name = name, length = length, clip = new AnimationClip { name = name, length = length } });
+		}
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 		public int GetClipCount() { return states.Count; }
 		public bool isPlaying { get { return playing != null; } }
+		public bool IsPlaying(string name) { return playing != null && playing.name == name; }
 
 		public bool Play() { return states.Count > 0 && Play(states[0].name); }
 
@@ -151,10 +166,24 @@ namespace UnityEngine
 		internal void Advance(float deltaTime)
 		{
 			if (playing == null) return;
-			playing.time += deltaTime * playing.speed;
-			if (playing.time < playing.length) return;
+			AnimationState s = playing;
+			float from = s.time;
+			s.time += deltaTime * s.speed;
+			Raise(s, from, s.time);
+			if (s.time < s.length) return;
+			if (s.wrapMode == WrapMode.Loop)
+			{
+				s.time %= s.length;
+				Raise(s, 0, s.time);
+				return;
+			}
 			playing = null;
 			if (queued.Count > 0) Play(queued.Dequeue());
+		}
+
+		void Raise(AnimationState s, float from, float to)
+		{
+			foreach (AnimationEvent e in s.clip.events.Where(e => e.time >= from && e.time < to).ToList()) Host.Send(gameObject, e.functionName, e);
 		}
 
 		internal override void AfterCopy() { states = states.Select(s => s.Copy()).ToList(); }
