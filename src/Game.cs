@@ -270,8 +270,6 @@ public class Game : MonoBehaviour {
         replaying = false;
         cameraPosDest = new Vector3(0f, 0f, -7f);
         replayBall.renderer.enabled = false;
-        //determine and set new super striking pegs
-        if (ready) ResetSuperStrikers();
         //if tutorial, revert UI change
         if (Gui.tutorialGroup && resetTutorial) {
             EnableTutorial();
@@ -297,6 +295,8 @@ public class Game : MonoBehaviour {
             if (allPegs[x].team == Team.Goalie || allPegs[x].team == Team.EnemyTeam)
                 teamEnemyPegs.Add(allPegs[x]);
         }
+        //determine and set new super striking pegs
+        if (ready) ResetSuperStrikers();
     }
 
     /// <summary>

@@ -369,6 +369,7 @@ public class MenuManager : MonoBehaviour {
 						case "Back":
 							sound.audio.PlayOneShot(sound.sounds[0]);
 							cameraPositionIndex = 0;
+							resetting = false;
 							break;
 					}
 					

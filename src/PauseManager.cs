@@ -134,7 +134,7 @@ public class PauseManager : MonoBehaviour {
 						{
 							UnPause();
 							restart = false;
-							restartText.text = "Restart?";
+							restartText.text = "Restart";
 							restartText2.enabled = false;
 							game.ready = true;
 							game.Reset(true);

@@ -353,12 +353,16 @@ public class LevelTests : Play
 	public void RestartAsksFirstAndMenuLeaves()
 	{
 		Begin();
+		Transform breaker = Find("BreakerPeg").transform;
+		for (int i = 0; i < 3; i++) Hit(breaker, -6, "wait 0.5");
 		Ball(game.theBall, 0, -4.2f);
 		Do("wait 0.2", "click Pause", "wait 0.5", "click ButtonRestart");
 		Assert.Equal("Confirm?", Text("ButtonRestart/Text"));
-		Assert.Equal("Score: 10", Text("HUD/Score"));
+		Assert.Equal("Score: 12", Text("HUD/Score")); // the goal, and a wall for the breaker's balls
 		Do("click ButtonRestart");
 		Assert.Equal("Score: 0", Text("HUD/Score"));
+		// the knocked-out breaker is back before the boots are drawn
+		Assert.Contains(breaker.gameObject, game.superStrikers);
 		Assert.Equal(1, Time.timeScale);
 		Do("click Pause", "wait 0.5", "click ButtonMenu", "wait 0.6");
 		Assert.Contains("scene: levelMenu", Out);

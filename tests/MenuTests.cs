@@ -89,7 +89,9 @@ public class MenuTests : Play
 	public void OptionsResetIsCancelledByBack()
 	{
 		Start("levelMenu", "level1Stars=3");
-		Do("click Options", "wait 0.5", "click Reset", "click Back", "wait 0.5");
+		Do("click Play", "wait 0.5", "click ResetProgress", "click Back", "wait 0.5", "click Options", "wait 0.5", "click Reset");
+		Assert.Equal(3, PlayerPrefs.GetInt("level1Stars"));
+		Do("click Back", "wait 0.5");
 		Assert.EndsWith("text=Reset\\nProgress", Show("Reset/Text"));
 		Do("click Options", "wait 0.5", "click Reset");
 		Assert.Equal(3, PlayerPrefs.GetInt("level1Stars"));
