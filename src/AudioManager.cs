@@ -30,7 +30,7 @@ public class AudioManager : MonoBehaviour
 		public const int FireNet = 9;
 		public const int AllStars = 10;
 		public const int AllTeam = 11;
-		public const int EndSCore = 12;
+		public const int EndScore = 12;
 		public const int Anvil = 13;
 		public const int Miss = 14;
 	}

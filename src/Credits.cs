@@ -39,8 +39,7 @@ public class Credits : MonoBehaviour {
 		yield return new WaitForSeconds(1f);
 		float time = 0;
 		sound.audio.volume = 0.3f;
-		// Index 13 is SoundTypes.Anvil.
-		sound.audio.PlayOneShot(sound.sounds[13]);
+		sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Anvil]);
 		yield return new WaitForSeconds(0.5f);
 		while (time < 1f) {
 			time += Time.deltaTime;
@@ -264,7 +263,7 @@ public class Credits : MonoBehaviour {
 						submitting = true;
 						break;
 					case "OKBu":
-						sound.audio.PlayOneShot(sound.sounds[0]);
+						sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 						Application.LoadLevel("levelMenu");
 						break;
 					case "Hair":

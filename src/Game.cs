@@ -650,7 +650,7 @@ public class Game : MonoBehaviour {
                     }
 
                     newText.GetComponent<TextMesh>().text = "maet " + temp2 + "\n!erif no si";
-                    sound.audio.PlayOneShot(sound.sounds[6]);
+                    sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Horn]);
                     newText = (GameObject)Instantiate(theFire);
                     newText.GetComponent<IFollowYou>().target = replayTriggerBall;
 
@@ -702,7 +702,7 @@ public class Game : MonoBehaviour {
             
             finished = true;
             faderDest = new Color(0, 0, 0, 0.7f);
-            sound.audio.PlayOneShot(sound.sounds[5]);
+            sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Whistle2]);
             GoogleAnalytics.instance.track("Level_finished_got_stars", "Level" + Application.loadedLevel.ToString("00"), starsAchieved);
             GA.SettingsGA.SetCustomArea("Level" + Application.loadedLevel.ToString("00"));
             GA.API.Design.NewEvent("Level_finished_got_stars", starsAchieved);
@@ -819,7 +819,7 @@ public class Game : MonoBehaviour {
         goldenBalls += 1;
         Gui.SwitchGold(true);
         player.GetComponent<LineRenderer>().material.color = Color.yellow;
-        sound.audio.PlayOneShot(sound.sounds[10]);
+        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.AllStars]);
     }
 
     public void CheckSuperBoots() {
@@ -857,7 +857,7 @@ public class Game : MonoBehaviour {
             GO.GetComponent<TextMesh>().text = "tih seildneirF llA\n!stniop 02";
             GO.transform.position = new Vector3(0f, 3.5f, -1f);
             GO.transform.parent = transform;
-            sound.audio.PlayOneShot(sound.sounds[11]);
+            sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.AllTeam]);
         }
               
     }
@@ -879,7 +879,7 @@ public class Game : MonoBehaviour {
             Destroy(spectators.gameObject);
         }
         gameStartTime = Time.time;
-        sound.audio.PlayOneShot(sound.sounds[4]);
+        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Whistle1]);
         ResetSuperStrikers();
         //kick start the game while it's still intro music
         ready = true;

@@ -22,7 +22,7 @@ public class Goal : MonoBehaviour
                 if (isGoal)
                 {
                     game.ResetSuperStrikers();
-					sound.audio.PlayOneShot(sound.sounds[7]); // Goal
+					sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Cheer]);
 					if (other.GetComponent<Ball>().isFire)
                     {
                         Score("Super Strikers reset!\nExtra Ball!\n" + goalValue + "x2", other.transform.position);
@@ -39,7 +39,7 @@ public class Goal : MonoBehaviour
                 {
 					Score(goalValue + "x2", other.transform.position);
 					game.ChangeScore(goalValue * 2);
-					sound.audio.PlayOneShot(sound.sounds[14]); // Wall bounce
+					sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Miss]);
                 }
             }
             else
@@ -51,8 +51,8 @@ public class Goal : MonoBehaviour
                     Score("Extra Ball!\n" + goalValue, other.transform.position);
                     game.ChangeScore(goalValue);
 					game.ChangeBalls(1);
-					sound.audio.PlayOneShot(sound.sounds[9]); // Fire ball
-					sound.audio.PlayOneShot(sound.sounds[7]); // Goal
+					sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.FireNet]);
+					sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Cheer]);
 				}
                 else
                 {
@@ -60,12 +60,12 @@ public class Goal : MonoBehaviour
 					game.ChangeScore(goalValue);
 					if (isGoal)
                     {
-						sound.audio.PlayOneShot(sound.sounds[7]); // Goal
-						sound.audio.PlayOneShot(sound.sounds[8]); // Cheer
+						sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Cheer]);
+						sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Net]);
 					}
 					else
 					{
-						sound.audio.PlayOneShot(sound.sounds[14]); // Wall bounce
+						sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Miss]);
 					}
                 }
             }

@@ -230,7 +230,7 @@ public class GuiManager : MonoBehaviour
     IEnumerator PlayAnvil()
     {
 		yield return new WaitForSeconds(2.5f);
-        sound.audio.PlayOneShot(sound.sounds[13]); // Anvil
+        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Anvil]);
     }
 
     public void Reset()
@@ -314,7 +314,7 @@ public class GuiManager : MonoBehaviour
                 switch (hit.collider.name.Substring(0, 4))
                 {
                     case "OKBu":
-                        sound.audio.PlayOneShot(sound.sounds[0]); // Click
+                        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 						if (messageStage == -1)
 						{
                             if (VS)
@@ -332,7 +332,7 @@ public class GuiManager : MonoBehaviour
 						AdvanceTutorial();
                         break;
 					case "TutS":
-						sound.audio.PlayOneShot(sound.sounds[0]); // Click
+						sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 						// This assumes a live tutorial stage; with messageStage at -1 or past the
 						// end it would index outside the array.
 						tutorialSequence[messageStage].SetActive(false);
@@ -349,18 +349,18 @@ public class GuiManager : MonoBehaviour
 						break;
                     case "Skip":
                         skipButton.SetActive( false );
-                        sound.audio.PlayOneShot(sound.sounds[0]);
+                        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
                             // Jumping the clip to its end stops the intro and makes the check in
                             // the first block pass.
                             Camera.main.animation[Camera.main.animation.clip.name].time = Camera.main.animation[Camera.main.animation.clip.name].length;
                             Stars[3].transform.parent.gameObject.SetActive(true);
 						break;
                     case "Paus":
-                        sound.audio.PlayOneShot(sound.sounds[0]);
+                        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
                         GameObject.FindGameObjectWithTag("PauseController").GetComponent<PauseManager>().Pause();
                         break;
                     case "Retr":
-                        sound.audio.PlayOneShot(sound.sounds[0]);
+                        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
                         game.Reset(false);
                         posDest = Vector3.zero;
                         endScreen = false;
@@ -370,7 +370,7 @@ public class GuiManager : MonoBehaviour
                         recordScore.enabled = false;
                         break;
                     case "Menu":
-                        sound.audio.PlayOneShot(sound.sounds[0]);
+                        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
                         game.LoadALevel("levelMenu");
                         break;
                     case "Next":
@@ -379,7 +379,7 @@ public class GuiManager : MonoBehaviour
                             return;
                         }
                         int level = int.Parse(Application.loadedLevelName.Substring(5));
-                        sound.audio.PlayOneShot(sound.sounds[0]);
+                        sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
                         // Level 20 is the last one and leads to the credits.
                         if (level == 20)
                         {
@@ -429,24 +429,24 @@ public class GuiManager : MonoBehaviour
             displayScore++;
             endScore.text = "Score: " + displayScore;
             sound.secondary.audio.pitch = (float)displayScore / (float)realScore * 0.2f + 0.8f;
-            sound.secondary.audio.PlayOneShot(sound.sounds[12]); // Score
+            sound.secondary.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.EndScore]);
             if (displayScore == game.starRequirement1)
             {
 				endStars[0].renderer.material = starOn;
 				endStars[0].transform.localScale = Vector3.one * 2f * 3.5f;
-                sound.audio.PlayOneShot(sound.sounds[1]); // Star 1
+                sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Star1]);
             }
             if (displayScore == game.starRequirement2)
             {
                 endStars[1].renderer.material = starOn;
                 endStars[1].transform.localScale = Vector3.one * 2f * 3.5f;
-                sound.audio.PlayOneShot(sound.sounds[2]); // Star 2
+                sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Star2]);
             }
             if (displayScore == game.starRequirement3)
             {
                 endStars[2].renderer.material = starOn;
                 endStars[2].transform.localScale = Vector3.one * 2f * 3.5f;
-                sound.audio.PlayOneShot(sound.sounds[3]); // Star 3
+                sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Star3]);
             }
             if (displayScore == realScore)
             {

@@ -330,7 +330,7 @@ public class MenuManager : MonoBehaviour {
 						{
 							if(levelProgress[hit.transform].Available)
 							{
-								sound.audio.PlayOneShot(sound.sounds[0]);
+								sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 								// Relies on the hover code above having already set aimedButton to
 								// this same open level.
 								aimedButton.localScale = Vector3.one;
@@ -346,7 +346,7 @@ public class MenuManager : MonoBehaviour {
 					switch(hit.collider.name.Substring(0, 4))
 					{
 						case "Rese":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							if(resetting)
 							{
 								hit.collider.transform.GetChild(0).GetComponent<TextMesh>().text =  "Reset Progress\n(this goes\nin options)";
@@ -363,11 +363,11 @@ public class MenuManager : MonoBehaviour {
 							clickingLevelSlider = true;
 							break;
 						case "Cust":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							cameraPositionIndex = 2;
 							break;
 						case "Back":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							cameraPositionIndex = 0;
 							resetting = false;
 							break;
@@ -434,7 +434,7 @@ public class MenuManager : MonoBehaviour {
 							break;
 					}
 					// Plays for any hit, even one that matches no case.
-					sound.audio.PlayOneShot(sound.sounds[0]);
+					sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 				}
 				return;
 			}
@@ -452,15 +452,15 @@ public class MenuManager : MonoBehaviour {
 					{
 						case "Play":
 							GA.API.Design.NewEvent("play_clicked");
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							cameraPositionIndex = 1;
 							break;
 						case "Opti":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							cameraPositionIndex = 3;
 							break;
 						case "Cred":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							faderDest = Color.black;
 							StartCoroutine(WaitLoad("levelCredits"));
 							break;
@@ -484,7 +484,7 @@ public class MenuManager : MonoBehaviour {
 					switch(hit.collider.name.Substring(0,4))
 					{
 						case "Rese":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							if(resetting)
 							{
 								resetText.text = "Reset\nProgress";
@@ -504,14 +504,14 @@ public class MenuManager : MonoBehaviour {
 							clickingMusicSlider = true;
 							break;
 						case "Back":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							cameraPositionIndex = 0;
 							// Leaving options cancels a reset that is halfway confirmed.
 							resetting = false;
 							resetText.text = "Reset\nProgress";
 							break;
 						case "LowQ":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							// The quality buttons assume levels 0 to 2 exist; the true argument
 							// also applies the expensive changes.
 							QualitySettings.SetQualityLevel(0, true);
@@ -520,14 +520,14 @@ public class MenuManager : MonoBehaviour {
 							qualityLevel = 0;
 							break;
 						case "MedQ":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							QualitySettings.SetQualityLevel(1, true);
 							qualityButtons[qualityLevel].material = buttonOff;
 							qualityButtons[1].material = buttonOn;
 							qualityLevel = 1;
 							break;
 						case "High":
-							sound.audio.PlayOneShot(sound.sounds[0]);
+							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 							QualitySettings.SetQualityLevel(2, true);
 							qualityButtons[qualityLevel].material = buttonOff;
 							qualityButtons[2].material = buttonOn;
@@ -564,7 +564,7 @@ public class MenuManager : MonoBehaviour {
 				if(clickingVolumeSlider)
 				{
 					// Plays a click on release so the new volume can be heard.
-					sound.audio.PlayOneShot(sound.sounds[0]);
+					sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 				}
 				clickingMusicSlider = false;
 				clickingVolumeSlider = false;

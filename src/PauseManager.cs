@@ -118,7 +118,7 @@ public class PauseManager : MonoBehaviour {
 		{
 			if(Physics.Raycast(ray, out hit, 100f, 1<<11))
 			{
-				sound.audio.PlayOneShot(sound.sounds[0]);
+				sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
 				switch(hit.collider.name)
 				{
 					case "ButtonContinue":

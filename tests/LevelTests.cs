@@ -272,7 +272,7 @@ public class LevelTests : Play
 		Do("wait 5");
 		Assert.Equal(10, Find("GUI").transform.localPosition.y, 1);
 		Assert.Equal("Score: 10", Text("EndPanel/EndScore"));
-		Assert.Equal(10, Count("sound: EndSCore"));
+		Assert.Equal(10, Count("sound: EndScore"));
 		Assert.Contains("sound: Star1", Out);
 		Assert.EndsWith("material=starOn", Show("EndPanel/EndStar1"));
 		Assert.EndsWith("material=starOff", Show("EndPanel/EndStar2"));
