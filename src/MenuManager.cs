@@ -70,7 +70,7 @@ public class MenuManager : MonoBehaviour {
 		GetProgress();
 		// Coming back from a level with values.levelMenu set opens straight on level select
 		// instead of the title.
-		cameraPositionIndex = values.levelMenu ? 1 : 0;
+		cameraPositionIndex = values.levelMenu ? Menus.LevelSelect : Menus.Title;
 		
 		volumeSliderValue = AudioListener.volume;
 		// The slider track is 4.75 units long, so a value of 0.5 puts the knob at x = 2.375.
@@ -257,8 +257,8 @@ public class MenuManager : MonoBehaviour {
 		
 		polyBall.rotation = Quaternion.Euler(Mathf.Sin(Time.time * 0.02f) * 180, Mathf.Cos(Time.time * 0.2f) * 180, -Mathf.Sin(Time.time * 0.1f) * 180);
 		// Slides the button viewport along with the main camera, so the level list only lines up
-		// when the camera sits at cameraLocations[1].
-		buttonCamera.rect = new Rect(0.053f + (cameraLocations[1].x - transform.position.x) / 6.3f, buttonCamera.rect.y, buttonCamera.rect.width, buttonCamera.rect.height);
+		// when the camera sits at cameraLocations[Menus.LevelSelect].
+		buttonCamera.rect = new Rect(0.053f + (cameraLocations[Menus.LevelSelect].x - transform.position.x) / 6.3f, buttonCamera.rect.y, buttonCamera.rect.width, buttonCamera.rect.height);
 		
 		// The slider follows faster while it is being dragged and glides more slowly after a
 		// scroll or a reset.
@@ -364,11 +364,11 @@ public class MenuManager : MonoBehaviour {
 							break;
 						case "Cust":
 							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
-							cameraPositionIndex = 2;
+							cameraPositionIndex = Menus.Customise;
 							break;
 						case "Back":
 							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
-							cameraPositionIndex = 0;
+							cameraPositionIndex = Menus.Title;
 							resetting = false;
 							break;
 					}
@@ -412,7 +412,7 @@ public class MenuManager : MonoBehaviour {
 					switch(hit.collider.name.Substring(0, 4))
 					{
 						case "Back":
-							cameraPositionIndex = 1;
+							cameraPositionIndex = Menus.LevelSelect;
 							break;
 						case "Colo":
 							// Expects names like "Color2", where the sixth character is the button
@@ -453,11 +453,11 @@ public class MenuManager : MonoBehaviour {
 						case "Play":
 							GA.API.Design.NewEvent("play_clicked");
 							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
-							cameraPositionIndex = 1;
+							cameraPositionIndex = Menus.LevelSelect;
 							break;
 						case "Opti":
 							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
-							cameraPositionIndex = 3;
+							cameraPositionIndex = Menus.Options;
 							break;
 						case "Cred":
 							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
@@ -505,7 +505,7 @@ public class MenuManager : MonoBehaviour {
 							break;
 						case "Back":
 							sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.MenuClick]);
-							cameraPositionIndex = 0;
+							cameraPositionIndex = Menus.Title;
 							// Leaving options cancels a reset that is halfway confirmed.
 							resetting = false;
 							resetText.text = "Reset\nProgress";
