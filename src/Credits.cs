@@ -177,9 +177,9 @@ public class Credits : MonoBehaviour {
 	private bool MakeRandomSpectator(float total, List<float> areas, List<Vector3[]> tris, GameObject spec) {
 		float v = Random.Range(0f, total);
 		float tot = 0;
-		int num = 0;
-		for (;num < areas.Count; num++) {
-			tot += areas[num];
+		int tri = 0;
+		for (;tri < areas.Count; tri++) {
+			tot += areas[tri];
 			if (tot >= v) {
 				break;
 			}
@@ -192,7 +192,7 @@ public class Credits : MonoBehaviour {
 			v2 = 1 - v2;
 		}
 		float v3 = 1 - v1 - v2;
-		point = tris[num][0] * v1 + tris[num][1] * v2 + tris[num][2] * v3;
+		point = tris[tri][0] * v1 + tris[tri][1] * v2 + tris[tri][2] * v3;
 		for (int j = 0; j < specs.Count; j++) {
 			if ((point - specs[j]).sqrMagnitude < 0.2f) {
 				return false;

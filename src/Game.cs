@@ -302,7 +302,7 @@ public class Game : MonoBehaviour {
     /// <summary>
     /// The 0.2 s wait lets the big boots be seen before they shrink for 0.8 s.
     /// </summary>
-    private IEnumerator SkrinkBoots() {
+    private IEnumerator ShrinkBoots() {
         yield return new WaitForSeconds(0.2f);
         shrinkingBoots = true;
         yield return new WaitForSeconds(0.8f);
@@ -343,7 +343,7 @@ public class Game : MonoBehaviour {
             }
         }
 
-        StartCoroutine(SkrinkBoots());
+        StartCoroutine(ShrinkBoots());
     }
 
     //references for camera, click and drag, input and outcomes
@@ -642,14 +642,14 @@ public class Game : MonoBehaviour {
                     //fire FX 
                     GameObject newText = (GameObject)Instantiate(textMid, replayBall.position, Quaternion.identity);
                     newText.transform.parent = transform;
-                    string temp2 = string.Empty;
+                    string reversedTeamName = string.Empty;
                     // Builds the team name with its characters in reverse order, matching the
                     // reversed order of the surrounding text.
                     for (int x = values.teamNames[values.playerTeamColorIndex].Length - 1; x > -1; x--) {
-                        temp2 += values.teamNames[values.playerTeamColorIndex][x];
+                        reversedTeamName += values.teamNames[values.playerTeamColorIndex][x];
                     }
 
-                    newText.GetComponent<TextMesh>().text = "maet " + temp2 + "\n!erif no si";
+                    newText.GetComponent<TextMesh>().text = "maet " + reversedTeamName + "\n!erif no si";
                     sound.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.Horn]);
                     newText = (GameObject)Instantiate(theFire);
                     newText.GetComponent<IFollowYou>().target = replayTriggerBall;

@@ -151,7 +151,7 @@ public class PegBehaviour : MonoBehaviour {
 	/// </summary>
 	void ChangeDirection(AnimationEvent a){
 		speedDest = a.floatParameter * 1.1f;
-		walkDirection = a.intParameter == 0 ? true : false;
+		walkDirection = a.intParameter == 0;
 		character.animation.CrossFade(a.intParameter == 0 ? "StepLeft" : "StepRight", 0.3f);
 	}
 	
@@ -179,7 +179,7 @@ public class PegBehaviour : MonoBehaviour {
 			// A hit at 8 units per second gives full volume.
 			audio.volume = hit.relativeVelocity.magnitude / 8;		// loud if peg hit fast : quieter if hit slow
 
-			// Higher pegs play higher notes, for example y = 4 gives pitch 0.9 for a normal peg
+			// Higher pegs play higher notes, for example y = 4 gives pitch 0.94 for a normal peg
 			// and 0.9 for a bouncer.
 			if(isBouncer)
 				audio.pitch = transform.position.y / 8 + 0.4f;
@@ -202,12 +202,12 @@ public class PegBehaviour : MonoBehaviour {
 				if(team == Game.Team.PlayerTeam){
 					contact.x -= transform.position.x * angleAdjust;
 				}else{
-					float rand1 = transform.position.x * 0.5f;
-					// Pushes the ball toward the centre; pegs within 0.1 of x = 0 pick a random
-					// side.
-					float rand3 = transform.position.x > -0.1f && transform.position.x < 0.1f ? Random.value > 0.5f ? (-1) : 1 : transform.position.x > 0 ? -1 : 1;
-					float rand2 = rand1 + rand3;
-					contact.x -= rand2 * 3 * angleAdjust;
+					float halfX = transform.position.x * 0.5f;
+					// Pushes the ball toward the centre from pegs beyond x = ±2 and away from it from
+					// pegs nearer; pegs within 0.1 of x = 0 pick a random side.
+					float side = transform.position.x > -0.1f && transform.position.x < 0.1f ? Random.value > 0.5f ? (-1) : 1 : transform.position.x > 0 ? -1 : 1;
+					float shift = halfX + side;
+					contact.x -= shift * 3 * angleAdjust;
 				}
 				
 				if(isGoalie){				// these goalies are kinda crappy at blocking the ball as they stand, send the ball a bit harder in the opposite direction ( backstop effect )
