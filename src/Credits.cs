@@ -288,7 +288,7 @@ public class Credits : MonoBehaviour {
 		if (Time.frameCount % 250 == 0) {
 			GameObject ball = (GameObject)Instantiate(theBall, ballSpawner.position, Random.rotation);
 			ball.transform.localScale = Vector3.one * 0.6f;
-			ball.rigidbody.AddForce((float)Random.Range(-60, 60), 0, (float)Random.Range(60, 180));
+			ball.rigidbody.AddForce(Random.Range(-60, 60), 0, Random.Range(60, 180));
 		}
 	}
 	
@@ -331,8 +331,6 @@ public class Credits : MonoBehaviour {
      
 	}
 	
-  	static Dictionary<string,int> al;
-
 	void OnGUI() {
 		GUI.skin = theSkin;
 		if (submitting) {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using System.Collections.Generic;
 
 public class GuiManager : MonoBehaviour
 {
@@ -53,8 +52,6 @@ public class GuiManager : MonoBehaviour
 	/// or skipped.
 	/// </summary>
 	int messageStage = -1;
-
-    static Dictionary<string, int> am;
 
     public void ChangeScore(int newScore)
     {
@@ -428,7 +425,7 @@ public class GuiManager : MonoBehaviour
             lastDisplay = Time.time;
             displayScore++;
             endScore.text = "Score: " + displayScore;
-            sound.secondary.audio.pitch = (float)displayScore / (float)realScore * 0.2f + 0.8f;
+            sound.secondary.audio.pitch = (float)displayScore / realScore * 0.2f + 0.8f;
             sound.secondary.audio.PlayOneShot(sound.sounds[AudioManager.SoundTypes.EndScore]);
             if (displayScore == game.starRequirement1)
             {
