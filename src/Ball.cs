@@ -6,7 +6,7 @@ public class Ball : MonoBehaviour {
 	private Game game;
 	
 	/// <summary>
-	/// Stored but never read in this class.
+	/// Never set or read in this class.
 	/// </summary>
 	private Game.Team lastTeamHit;
 	private Collider lastPegHit;
@@ -47,7 +47,7 @@ public class Ball : MonoBehaviour {
 		}
 		myPosList = new List<Vector3>();
 		pegList = new List<Transform>();
-		// Four Human pegs in a row trigger a replay.
+		// Four player-team pegs in a row trigger a replay.
 		comboTarget = 4;
 	}
 
@@ -84,7 +84,7 @@ public class Ball : MonoBehaviour {
 				pegList.Add(hit.transform);
 				CheckCombo();
 			} else {
-				// Any non-Human peg breaks the streak and discards the recorded positions.
+				// Any other peg breaks the streak and discards the recorded positions.
 				comboCount = 0;
 				myPosList.Clear();
 				pegList.Clear();
