@@ -70,7 +70,7 @@ public static class Commands
 				Vector3 p = cam.WorldToScreenPoint(target.transform.position);
 				p.z = 0;
 				RaycastHit hit;
-				if (!Host.CamerasAt(p).Contains(cam)) continue;
+				if (!cam.pixelRect.Contains(p)) continue;
 				if (!Physics.Raycast(cam.ScreenPointToRay(p), out hit, float.MaxValue) || hit.collider != target) continue;
 				float perUnit = cam.pixelRect.height / (2 * cam.orthographicSize);
 				Vector3 move = new Vector3(dx * perUnit, dy * perUnit, 0);

@@ -16,8 +16,7 @@ public static partial class Scenes
 		credits.WinObjects.SetActive(false);
 		credits.names = new[] { Text("Name1", null, -2, 4, "Name1").transform, Text("Name2", null, 2, 4, "Name2").transform };
 		credits.players = new[] { -1.5f, 1.5f }.Select(x => Dress(Obj("CreditPlayer", null, x, -1)).transform.GetChild(1).renderer).ToArray();
-		credits.menuCharacters = new[] { -3.5f, 3.5f }.Select(x =>
-			Dress(Obj("MenuCharacter", null, x, 0.5f)).Anim(1, new[] { "Idle" }.Concat(Enumerable.Range(1, 7).Select(i => "Idle" + i)).ToArray())).ToArray();
+		credits.menuCharacters = new[] { -3.5f, 3.5f }.Select(x => MenuCharacter(x, 0.5f)).ToArray();
 		credits.goalies = new[] { Dress(Obj("Goalie", null, 0, -1)).Anim(1, "Idle") };
 		Crowd crowd = MakeCrowd(12, 6);
 		credits.randomStandingSpectator = crowd.standing;
@@ -26,19 +25,17 @@ public static partial class Scenes
 		credits.sittingSpectator = crowd.sittingSpectator;
 		credits.hairs = crowd.hairs;
 		credits.hairMats = crowd.hairMats;
-		GameObject ball = Obj("Ball", null, 0, 0).Scaled(0.4f, 0.4f, 0.4f).Layer(0, "Ball").Box().Shown(Mat("ball"));
-		ball.AddComponent<Rigidbody>();
-		credits.theBall = ball.Prefab();
+		credits.theBall = Ball("Ball", 0, 0, 0.4f).Prefab();
 		credits.ballSpawner = Obj("ballSpawner", null, 0, 6).transform;
 		credits.formObject = Obj("Form", null, 0, 0, -1);
-		Obj("GOSubmit", credits.formObject.transform, 0, -1).Scaled(1.6f, 0.6f, 0.2f).Box().Shown(Mat("button"));
+		Button("GOSubmit", credits.formObject.transform, 0, -1);
 		credits.formObject.SetActive(false);
 		credits.theSkin = new GUISkin { name = "skin" };
 		credits.yourTotalScore = Text("TotalScore", null, 0, 3);
-		Obj("Submit", null, -3, -4.3f).Scaled(1.6f, 0.6f, 0.2f).Box().Shown(Mat("button"));
-		Obj("Hair", null, 0, -4.3f).Scaled(1.6f, 0.6f, 0.2f).Box().Shown(Mat("button"));
-		Obj("OKButton", null, 3, -4.3f).Scaled(1.6f, 0.6f, 0.2f).Box().Shown(Mat("button"));
+		Button("Submit", null, -3, -4.3f);
+		Button("Hair", null, 0, -4.3f);
+		Button("OKButton", null, 3, -4.3f);
 		Obj("Ground", null, -3.5f, -2.6f).Scaled(1, 0.4f).Box().Shown(Mat("grass"));
-		Obj("Ball", null, -3.5f, -2.2f).Scaled(0.4f, 0.4f, 0.4f).Layer(0, "Ball").Box().Shown(Mat("ball")).AddComponent<Rigidbody>();
+		Ball("Ball", -3.5f, -2.2f, 0.4f);
 	}
 }

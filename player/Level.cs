@@ -27,7 +27,7 @@ public static partial class Scenes
 		cam.Cam();
 		cam.Anim(3, "Intro").Play();
 		game.cameraFocus = focus.transform;
-		game.Fader = Obj("Fader", cam.transform, 0, 0, 1).Scaled(20, 20).Shown<MeshRenderer>(new Material("fader") { color = new Color(0, 0, 0, 0) });
+		game.Fader = Fader("Fader", cam.transform, 1);
 
 		GameObject player = Obj("Player", null, 0, 3.5f).Scaled(0.6f, 0.6f, 0.6f).Layer(PlayerLayer).Box(true);
 		player.Shown<LineRenderer>(Mat("arrow"));
@@ -103,8 +103,7 @@ public static partial class Scenes
 
 	static GameObject BallPrefab(string name, bool golden)
 	{
-		GameObject b = Obj(name, null, 0, 0).Scaled(0.3f, 0.3f, 0.3f).Layer(0, "Ball").Box().Shown(Mat(golden ? "goldenBall" : "ball"));
-		b.AddComponent<Rigidbody>();
+		GameObject b = Ball(name, 0, 0, 0.3f, golden ? "goldenBall" : "ball");
 		b.Sound("fireBall");
 		Ball ball = b.AddComponent<Ball>();
 		ball.isGolden = golden;
@@ -146,11 +145,6 @@ public static partial class Scenes
 		goal.isGoal = isGoal;
 		goal.goalValue = value;
 		goal.theText = TextPrefab("textGoal");
-	}
-
-	static GameObject Button(string name, Transform parent, float x, float y, int layer)
-	{
-		return Obj(name, parent, x, y).Scaled(1.6f, 0.6f, 0.2f).Layer(layer).Box().Shown(Mat("button"));
 	}
 
 	static void Gui(int n, Game game)
@@ -245,7 +239,7 @@ public static partial class Scenes
 		pause.restartText2 = Obj("Confirm", restart.transform, 0, 0.6f).Shown<MeshRenderer>(Mat("confirm"));
 		pause.restartText2.enabled = false;
 		Button("ButtonMenu", pause.pauseMenu, 0, -1.5f, PauseLayer);
-		pause.frontFader = Obj("FrontFader", root.transform, 0, 0, 1).Scaled(20, 20).Shown<MeshRenderer>(new Material("frontFader") { color = new Color(0, 0, 0, 0) });
-		pause.backFader = Obj("BackFader", root.transform, 0, 0, 9).Scaled(20, 20).Shown<MeshRenderer>(new Material("backFader") { color = new Color(0, 0, 0, 0) });
+		pause.frontFader = Fader("FrontFader", root.transform, 1);
+		pause.backFader = Fader("BackFader", root.transform, 9);
 	}
 }

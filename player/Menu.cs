@@ -23,7 +23,7 @@ public static partial class Scenes
 		menu.buttonOff = buttonOff;
 		menu.buttonColorOn = colorOn;
 		menu.buttonColorOff = colorOff;
-		menu.fader = Obj("fader", cam.transform, 0, 0, 1).Scaled(20, 20).Shown<MeshRenderer>(new Material("fader") { color = new Color(0, 0, 0, 0) });
+		menu.fader = Fader("fader", cam.transform, 1);
 
 		// title
 		Obj("Play", null, 0, 1, -1).Scaled(3, 0.8f, 0.2f).Box().Shown(buttonOff);
@@ -32,11 +32,9 @@ public static partial class Scenes
 		foreach (float x in new[] { -3.8f, 3.8f })
 		{
 			Obj("Pad", null, x, -4.3f).Scaled(0.8f, 0.6f).Box().Shown(Mat("grass"));
-			Obj("Ball", null, x, -3.75f).Scaled(0.5f, 0.5f, 0.5f).Layer(0, "Ball").Box().Shown(Mat("ball")).AddComponent<Rigidbody>();
+			Ball("Ball", x, -3.75f, 0.5f);
 		}
-		GameObject ball = Obj("theBall", null, 0, 0).Scaled(0.4f, 0.4f, 0.4f).Layer(0, "Ball").Box().Shown(Mat("ball"));
-		ball.AddComponent<Rigidbody>();
-		menu.theBall = ball.Prefab();
+		menu.theBall = Ball("theBall", 0, 0, 0.4f).Prefab();
 		menu.polyBallSpawner = Obj("polyBallSpawner", null, 0, 6).transform;
 		menu.polyBall = Obj("polyBall", null, 3, 3.5f, 2).Shown(Mat("polyBall")).transform;
 		Obj("Crossbar", null, 0, -2.5f).Scaled(3, 0.3f).Box().Shown(Mat("crossbar")).AddComponent<MeunPhysics>().gameObject.Sound("bump");
@@ -44,12 +42,7 @@ public static partial class Scenes
 		GameObject prop = Obj("Prop", null, -3.6f, 2.5f, -1).Scaled(0.8f, 0.8f, 0.2f).Box().Shown(Mat("prop"));
 		prop.Anim(0.5f, "Wave", "Spin", "Jump");
 		prop.AddComponent<Interactive>();
-		menu.menuCharacters = new[] { -2.2f, 2.2f }.Select(x =>
-		{
-			GameObject c = Obj("MenuCharacter", null, x, -3, 1);
-			Dress(c);
-			return c.Anim(1, new[] { "Idle" }.Concat(Enumerable.Range(1, 7).Select(i => "Idle" + i)).ToArray());
-		}).ToArray();
+		menu.menuCharacters = new[] { -2.2f, 2.2f }.Select(x => MenuCharacter(x, -3, 1)).ToArray();
 
 		// level select
 		Transform levels = Obj("levels", null, 100, 0).transform;

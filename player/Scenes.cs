@@ -93,6 +93,31 @@ public static partial class Scenes
 		return s.Prefab();
 	}
 
+	static GameObject Button(string name, Transform parent, float x, float y, int layer = 0)
+	{
+		return Obj(name, parent, x, y).Scaled(1.6f, 0.6f, 0.2f).Layer(layer).Box().Shown(Mat("button"));
+	}
+
+	/// <summary>A ball that falls, tagged Ball.</summary>
+	static GameObject Ball(string name, float x, float y, float size, string material = "ball")
+	{
+		GameObject b = Obj(name, null, x, y).Scaled(size, size, size).Layer(0, "Ball").Box().Shown(Mat(material));
+		b.AddComponent<Rigidbody>();
+		return b;
+	}
+
+	/// <summary>A clear screen-wide fader in front of the camera.</summary>
+	static Renderer Fader(string name, Transform camera, float z)
+	{
+		return Obj(name, camera, 0, 0, z).Scaled(20, 20).Shown<MeshRenderer>(new Material(name) { color = new Color(0, 0, 0, 0) });
+	}
+
+	/// <summary>A dressed character with the clips Idle and Idle1 to Idle7.</summary>
+	static Animation MenuCharacter(float x, float y, float z = 0)
+	{
+		return Dress(Obj("MenuCharacter", null, x, y, z)).Anim(1, new[] { "Idle" }.Concat(Enumerable.Range(1, 7).Select(i => "Idle" + i)).ToArray());
+	}
+
 	/// <summary>A character: a Head for its hair and a Player01 shirt with two materials (shirt, skin).</summary>
 	static GameObject Dress(GameObject c)
 	{

@@ -5,11 +5,10 @@ public static class GA
 {
 	public static class SettingsGA
 	{
-		static string area = string.Empty;
 		/// <summary>A setting, empty by default.</summary>
 		public static string GameKey = string.Empty;
-		public static void SetCustomArea(string customArea) { area = customArea; }
-		internal static string Area { get { return area; } }
+		public static void SetCustomArea(string customArea) { Area = customArea; }
+		internal static string Area { get; private set; } = string.Empty;
 	}
 
 	public static class API
